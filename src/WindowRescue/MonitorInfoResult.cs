@@ -1,0 +1,2 @@
+namespace WindowRescue;
+internal sealed record MonitorInfoResult(nint Handle, RECT Work, RECT Full, bool IsPrimary);
