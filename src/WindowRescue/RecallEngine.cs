@@ -41,7 +41,7 @@ internal static class RecallEngine
             if (TryEvaluateWindow(hWnd, primary, out CandidateWindow candidate))
                 candidates.Add(candidate);
             return true;
-        }, nint.Zero);
+        }, IntPtr.Zero);
         return candidates;
     }
 
@@ -51,7 +51,7 @@ internal static class RecallEngine
 
         if (!NativeMethods.IsWindowVisible(hWnd)) return false;
         if (NativeMethods.IsIconic(hWnd)) return false;
-        if (NativeMethods.GetWindow(hWnd, NativeMethods.GW_OWNER) != nint.Zero) return false;
+        if (NativeMethods.GetWindow(hWnd, NativeMethods.GW_OWNER) != IntPtr.Zero) return false;
         if ((NativeMethods.GetWindowLong(hWnd, NativeMethods.GWL_EXSTYLE) & NativeMethods.WS_EX_TOOLWINDOW) != 0) return false;
 
         int titleLength = NativeMethods.GetWindowTextLength(hWnd);
@@ -107,7 +107,7 @@ internal static class RecallEngine
             return true;
         };
 
-        NativeMethods.EnumDisplayMonitors(nint.Zero, nint.Zero, proc, nint.Zero);
+        NativeMethods.EnumDisplayMonitors(IntPtr.Zero, IntPtr.Zero, proc, IntPtr.Zero);
         return results;
     }
 
@@ -124,7 +124,7 @@ internal static class RecallEngine
 
         NativeMethods.SetWindowPos(
             w.Handle,
-            nint.Zero,
+            IntPtr.Zero,
             x,
             y,
             width,
