@@ -18,8 +18,8 @@ public class ProgramTests
             RedirectStandardOutput = true,
         };
         start.EnvironmentVariables["USER32_DESKTOP"] = TestDesktop.Write(
-            "monitor 0 0 1920 1080 0 0 1920 1040 primary",
-            "monitor 1920 0 3840 1080 1920 0 3840 1040",
+            TestDesktop.Primary,
+            TestDesktop.Second,
             window);
 
         Stopwatch clock = Stopwatch.StartNew();

@@ -1,17 +1,13 @@
-using System;
 using Xunit;
 namespace WindowRescue.Tests;
 public class RecallEngineTests
 {
-    private const string Primary = "monitor 0 0 1920 1080 0 0 1920 1040 primary";
-    private const string Second = "monitor 1920 0 3840 1080 1920 0 3840 1040";
-
     [Fact]
     public void RecallsOnlyMovableOffPrimaryWindowsIntoTheGrid()
     {
         TestDesktop.Use(
-            Primary,
-            Second,
+            TestDesktop.Primary,
+            TestDesktop.Second,
             "window 100 100 900 700 1 - On primary",
             "window 2000 100 2800 700 2 - Editor",
             "window 2000 100 2800 700 3 h Hidden",
@@ -36,8 +32,8 @@ public class RecallEngineTests
     public void RowWrapsAfterCeilingOfSquareRootColumns()
     {
         TestDesktop.Use(
-            Primary,
-            Second,
+            TestDesktop.Primary,
+            TestDesktop.Second,
             "window 1920 0 3840 1040 1 - W1",
             "window 1920 0 3840 1040 2 - W2",
             "window 1920 0 3840 1040 3 - W3",
@@ -56,7 +52,7 @@ public class RecallEngineTests
     {
         TestDesktop.Use(
             "monitor 0 0 1920 1080 0 40 1920 1080",
-            Second,
+            TestDesktop.Second,
             "window 2000 100 2800 700 1 - Editor");
 
         RecallEngine.RecallResult result = RecallEngine.RecallAllToPrimary();

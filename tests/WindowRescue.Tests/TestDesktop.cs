@@ -7,6 +7,9 @@ namespace WindowRescue.Tests;
 // Writes the desktop file that the user32 stand-in reads; its state is global, so tests run one at a time.
 internal static class TestDesktop
 {
+    public const string Primary = "monitor 0 0 1920 1080 0 0 1920 1040 primary";
+    public const string Second = "monitor 1920 0 3840 1080 1920 0 3840 1040";
+
     public static string Write(params string[] lines)
     {
         string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "desktop.txt");
