@@ -71,8 +71,7 @@ internal static class RecallEngine
         string processName = "unknown";
         try
         {
-            Process process = Process.GetProcessById((int)processId);
-            processName = process.ProcessName;
+            processName = Process.GetProcessById((int)processId).ProcessName;
         }
         catch
         {
